@@ -1,5 +1,6 @@
 using Autofac;
 using CommandLine;
+using Microsoft.Extensions.Logging;
 
 using Serilog;
 using System.Threading.Tasks;
@@ -20,7 +21,6 @@ class Program
             .MinimumLevel.Override("Microsoft", Serilog.Events.LogEventLevel.Warning)
             .MinimumLevel.Override("System", Serilog.Events.LogEventLevel.Warning)
             .CreateLogger();
-        var logger = Log.ForContext<Program>();
 
         var container = ContainerBootstrap.BuildContainer(c =>
         {
@@ -31,6 +31,8 @@ class Program
                     .As<SpoofingOptions>())
                 .WithNotParsed(err => Environment.Exit(2));
         });
+        // Taken from the container, whose logger has the console and file sinks.
+        var logger = container.Resolve<ILogger<Program>>();
 
         await using var scope = container.BeginLifetimeScope();
         try
@@ -40,7 +42,7 @@ class Program
         }
         catch (Exception e)
         {
-            logger.Fatal(e.Message);
+            logger.LogCritical(e.Message);
             // Gives the asynchronous sinks a moment to write the fatal entry before the process
             // exits.
             await Task.Delay(TimeSpan.FromSeconds(1));
