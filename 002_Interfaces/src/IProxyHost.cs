@@ -1,7 +1,5 @@
 interface IProxyHost
 {
-    /// <summary>
-    /// Listens on 127.0.0.1 at the profile's OperationPort until the process is stopped.
-    /// </summary>
+    // Listens on 127.0.0.1 at the profile's OperationPort until the process is stopped.
     Task StartAsync();
 }

@@ -1,9 +1,7 @@
 using AngleSharp.Html.Dom;
 using Microsoft.AspNetCore.Http;
 
-/// <summary>
-/// Runs the stages on one upstream response and writes the result to the client.
-/// </summary>
+// Runs the stages on one upstream response and writes the result to the client.
 class RequestPipeline(ApplicationState state, HtmlParsingStage htmlParsing, ScriptInjectionStage scriptInjection,
     HtmlRewriteStage htmlRewrite, HeaderRewriteStage headerRewrite, CspHeaderStage cspHeader, DisposalStage disposal)
 {

@@ -1,15 +1,11 @@
 using Client.SpoofingEngine.Domain;
 using Client.SpoofingEngine.Interfaces;
-using Microsoft.Extensions.Logging;
 using System.Net.Http.Json;
 
 class StartupWorker(SpoofingOptions options, ISpoofingEngineSettings settings, ILocationInfo locationInfo,
-    ApplicationState state, Func<TrafficRouter> routerFactory, IProxyHost proxyHost, ILogger<StartupWorker> logger)
+    ApplicationState state, Func<TrafficRouter> routerFactory, IProxyHost proxyHost)
 {
-    /// <summary>
-    /// Loads the profile's settings from the local service, looks up its exit when asked to, then
-    /// runs the proxy. Every failure before the proxy runs is thrown to the caller.
-    /// </summary>
+    // Every failure before the proxy runs is thrown to the caller.
     public async Task StartAsync()
     {
         state.DummySpoofing = options.DummySpoofing;
@@ -28,8 +24,6 @@ class StartupWorker(SpoofingOptions options, ISpoofingEngineSettings settings, I
             locationInfo.TimeZone = found.TimeZone;
         }
 
-        logger.LogInformation("Profile {ProfileId}: proxy on 127.0.0.1:{Port}, dummy spoofing {Dummy}",
-            settings.ProfileId, settings.OperationPort, state.DummySpoofing);
         await proxyHost.StartAsync();
     }
 }

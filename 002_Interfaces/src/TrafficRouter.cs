@@ -1,9 +1,6 @@
 using Client.SpoofingEngine.Interfaces;
 using System.Net;
 
-/// <summary>
-/// Sends requests on, directly or through the profile's upstream proxy.
-/// </summary>
 class TrafficRouter
 {
     private readonly HttpClient _client;

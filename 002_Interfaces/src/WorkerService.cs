@@ -3,14 +3,12 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Extensions;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using System.Net;
 
-/// <summary>
-/// The local HTTP proxy: takes each request, sends it on and hands the response to the pipeline.
-/// </summary>
-class WorkerService(ISpoofingEngineSettings settings, Func<TrafficRouter> routerFactory, Func<RequestPipeline> pipelineFactory)
-    : IProxyHost
+class WorkerService(ISpoofingEngineSettings settings, Func<TrafficRouter> routerFactory, Func<RequestPipeline> pipelineFactory,
+    ILogger<WorkerService> logger) : IProxyHost
 {
     public async Task StartAsync()
     {
@@ -38,6 +36,8 @@ class WorkerService(ISpoofingEngineSettings settings, Func<TrafficRouter> router
 
             await pipelineFactory().RunAsync(context, await router.SendAsync(request));
         });
-        await app.RunAsync();
+        await app.StartAsync();
+        logger.LogInformation("Proxy for profile {ProfileId} listens on 127.0.0.1:{Port}", settings.ProfileId, settings.OperationPort);
+        await app.WaitForShutdownAsync();
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for the desktop application's local service that ExtensionCli asks at --cliUrl; not the real service.
 // Run: dotnet run 002_Interfaces/stubs/CliServiceStub.cs -- PROFILES_FOLDER PORT
-// GET /profiles/{id}/settings answers PROFILES_FOLDER/{id}.json, or 404 when there is no such file;
-// GET /lookup answers the caller's address and this machine's time zone.
 #:property PublishAot=false
 using System.Net;
 using System.Text.Json;

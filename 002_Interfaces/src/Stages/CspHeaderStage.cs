@@ -2,9 +2,7 @@ class CspHeaderStage
 {
     private const string PolicyHeader = "Content-Security-Policy";
 
-    /// <summary>
-    /// Removes the policy when it restricts scripts, since it would block the injected one.
-    /// </summary>
+    // Removes the policy when it restricts scripts, since it would block the injected one.
     public void Run(HttpResponseMessage upstream)
     {
         if (upstream.Headers.TryGetValues(PolicyHeader, out var policies)

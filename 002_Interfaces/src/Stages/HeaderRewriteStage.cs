@@ -3,10 +3,7 @@ class HeaderRewriteStage
     private static readonly string[] HopByHopHeaders =
         { "Connection", "Keep-Alive", "Proxy-Authenticate", "Proxy-Connection", "TE", "Trailer", "Transfer-Encoding", "Upgrade" };
 
-    /// <summary>
-    /// Drops the headers that belong to the upstream connection; for a rewritten page, makes the
-    /// length and charset those of the new UTF-8 body.
-    /// </summary>
+    // Drops the upstream connection's headers; a rewritten page gets its new length and charset.
     public void Run(HttpResponseMessage upstream, long bodyLength, bool rewritten)
     {
         foreach (var header in HopByHopHeaders)

@@ -3,9 +3,6 @@ using AngleSharp.Html.Parser;
 
 class HtmlParsingStage
 {
-    /// <summary>
-    /// Parses a text/html body into a document; returns null for any other response.
-    /// </summary>
     public async Task<IHtmlDocument> RunAsync(HttpResponseMessage upstream)
     {
         if (upstream.Content.Headers.ContentType?.MediaType != "text/html")

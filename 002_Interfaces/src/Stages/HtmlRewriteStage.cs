@@ -4,9 +4,6 @@ using System.Text;
 
 class HtmlRewriteStage
 {
-    /// <summary>
-    /// Drops the page's Content-Security-Policy meta elements and returns the document as UTF-8.
-    /// </summary>
     public byte[] Run(IHtmlDocument document)
     {
         foreach (var meta in document.QuerySelectorAll("meta[http-equiv='Content-Security-Policy' i]"))

@@ -5,10 +5,7 @@ using System.Text.Json;
 
 class ScriptInjectionStage(ISpoofingEngineSettings settings, ILocationInfo locationInfo)
 {
-    /// <summary>
-    /// Puts the generated script first in head, so it runs before the page's own scripts. Where a
-    /// lookup was made, the script finds its values in the variable locationInfo.
-    /// </summary>
+    // First in head, the script runs before the page's own; locationInfo holds the lookup's values.
     public void Run(IHtmlDocument document)
     {
         var script = document.CreateElement("script");

@@ -1,8 +1,6 @@
 namespace Client.SpoofingEngine.Domain
 {
-    /// <summary>
-    /// The profile's upstream proxy; Login stays null when it needs none.
-    /// </summary>
+    // The profile's upstream proxy; Login stays null when it needs none.
     internal class Server
     {
         public string Host { get; set; }
