@@ -55,9 +55,12 @@ public sealed class ExtensionCliTests : IDisposable
         return process;
     }
 
+    private Process StartCli(params string[] args) =>
+        StartDotnet([Path.Combine(AppContext.BaseDirectory, "ExtensionCli.dll"), "--cliUrl", $"http://127.0.0.1:{_stubPort}", .. args]);
+
     private async Task<int> RunCli(params string[] args)
     {
-        var cli = StartDotnet([Path.Combine(AppContext.BaseDirectory, "ExtensionCli.dll"), "--cliUrl", $"http://127.0.0.1:{_stubPort}", .. args]);
+        var cli = StartCli(args);
         await cli.WaitForExitAsync();
         Assert.Equal("", await cli.StandardError.ReadToEndAsync());
         return cli.ExitCode;
@@ -70,8 +73,7 @@ public sealed class ExtensionCliTests : IDisposable
         var profileId = Guid.NewGuid();
         File.WriteAllText(Path.Combine(_profiles, $"{profileId}.json"),
             $$"""{"generatedCode":{"script":"window.spoofed = 1;"},"operationPort":{{port}},"needLookup":true}""");
-        _ = RunCli(["--profileId", $"{profileId}", .. args]);
-        WaitForLine(_processes[^1], "listens");
+        WaitForLine(StartCli(["--profileId", $"{profileId}", .. args]), "listens");
         return new HttpClient(new HttpClientHandler { Proxy = new WebProxy($"http://127.0.0.1:{port}") });
     }
 
