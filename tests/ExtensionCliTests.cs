@@ -122,6 +122,7 @@ public sealed class ExtensionCliTests : IDisposable
         }
 
         Assert.Equal(1, await RunCli("--profileId", $"{Guid.NewGuid()}"));
+        Assert.Contains("FTL]", await _processes[^1].StandardOutput.ReadToEndAsync());
     }
 
     public void Dispose()
