@@ -28,6 +28,7 @@ namespace Privotix.Installer.Helper
             }
 
             string currentApplicationFileName = Path.GetFileName(Assembly.GetExecutingAssembly().Location);
+            string installationFolderPrefix = Path.GetFullPath(installationFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             bool isAnyInstallationFileAppRunning = true;
             while (isAnyInstallationFileAppRunning)
             {
@@ -44,10 +45,9 @@ namespace Privotix.Installer.Helper
                             continue;
                         }
 
-                        // Prefix match is a plain case-sensitive string compare; the helper's own
-                        // file name is excluded so a copy of it running from the folder does not
-                        // block forever.
-                        if (process.MainModule.FileName.StartsWith(installationFolder) && !process.MainModule.FileName.EndsWith(currentApplicationFileName))
+                        // Files inside the folder match in any letter case; the helper's own file
+                        // name is excluded so a copy of it running from the folder does not block.
+                        if (process.MainModule.FileName.StartsWith(installationFolderPrefix, StringComparison.OrdinalIgnoreCase) && !process.MainModule.FileName.EndsWith(currentApplicationFileName))
                         {
                             if (MessageBox.Show($"Cannot delete file '{process.MainModule.FileName}' because it is currently running. Please restart your device and try again!", "Privotix Installer", MessageBoxButtons.RetryCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
                             {
@@ -65,6 +65,8 @@ namespace Privotix.Installer.Helper
                         continue;
                     }
                 }
+
+                Array.ForEach(processList, process => process.Dispose());
             }
 
             // The search pattern matches only direct children named Logs or Temp, which are kept

@@ -1,5 +1,4 @@
 // Stand-in for the desktop application's local service that ExtensionCli asks at --cliUrl; not the real service.
-// Run: dotnet run 002_Interfaces/stubs/CliServiceStub.cs -- PROFILES_FOLDER PORT
 #:property PublishAot=false
 using System.Net;
 using System.Text.Json;
