@@ -21,13 +21,10 @@ class RequestPipeline(ApplicationState state, HtmlParsingStage htmlParsing, Scri
             {
                 scriptInjection.Run(document);
                 body = htmlRewrite.Run(document);
+                cspHeader.Run(upstream);
             }
 
             headerRewrite.Run(upstream, body.Length, document != null);
-            if (document != null)
-            {
-                cspHeader.Run(upstream);
-            }
 
             context.Response.StatusCode = (int)upstream.StatusCode;
             foreach (var header in upstream.Headers.NonValidated.Concat(upstream.Content.Headers.NonValidated))
